@@ -560,9 +560,9 @@ namespace Converter
 					//row 1 should have value
 					if (m_nav.MoveToFirstChild()) 
 					{
-						// Reads the second child of each row, so the strand count must be in that
-						// position.
+						// Reads the third child of each row, the strand count.
 						m_nav.MoveToNext(); //1st child is number, 2nd is distance, 3rd is "strandCount"
+						m_nav.MoveToNext();
 						iCount = iCount + Convert.ToInt32(m_nav.Value);
 						m_nav.MoveToParent();
 					}
@@ -571,6 +571,7 @@ namespace Converter
 						if (m_nav.MoveToFirstChild()) 
 						{
 							m_nav.MoveToNext(); //1st child is number, 2nd is distance, 3rd is "strandCount"
+							m_nav.MoveToNext();
 							iCount = iCount + Convert.ToInt32(m_nav.Value);
 							m_nav.MoveToParent();
 						}
@@ -764,13 +765,16 @@ namespace Converter
 							sSubKey = sSubKey.TrimStart();
 							sSubKey = sSubKey.TrimEnd();
 							if (String.Compare(sSubKey, sValue, true) == 0)
+							{
 								sValue = (string)subDeli.GetValue(1);
+								break;
+							}
 							// else continue with next Rule instance
 						}
 						else
 						{
-							// The last entry without an '=' acts as the default. It replaces the
-							// value even when an earlier pair has already matched.
+							// The last entry without an '=' acts as the default when no pair
+							// has matched.
 							if (jj == Rules.Length-1)
 								sValue = (string)subDeli.GetValue(0);						
 						}
@@ -859,6 +863,7 @@ namespace Converter
 						m_nav.MoveToNext();
 						sValue = m_nav.Value;
 						WriteOutputArray(sValue, sCellNumber);
+						m_nav.MoveToParent();
 					}
 				}
 			}
@@ -890,6 +895,7 @@ namespace Converter
 						else 
 							sValue = "B";
 						WriteOutputArray(sValue, sCellNumber);
+						m_nav.MoveToParent();
 					}					
 				}
 			}
@@ -935,6 +941,7 @@ namespace Converter
 							else if (m_nav.Name == "loadEnd")
 								WriteOutputArray(m_nav.Value, sCellNumber);
 						}
+						m_nav.MoveToParent();
 					}							
 				}
 			} //oneline
