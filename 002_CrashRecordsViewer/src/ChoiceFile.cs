@@ -13,11 +13,12 @@ namespace CrashRecordsViewer
 	{
 		private const string DATA_FILE_KEY = "xmldatafile";
 		private const string SORT_XSLT_KEY = "sort_transform_location";
-		private const string SORT_XSLT_FILENAME = @"\Sort.xslt";
+		private const string SORT_XSLT_FILENAME = "/Sort.xslt";
 
 		private string DATA_FILE = Configuration.GetValue(DATA_FILE_KEY);
 		/// <summary>
-		/// The filename starts with a backslash, so the configured folder must not end with one.
+		/// The filename starts with a slash, a separator on Windows and under Mono alike, so the
+		/// configured folder must not end with one.
 		/// </summary>
 		private string SORT_XSLT = Configuration.GetValue(SORT_XSLT_KEY) + SORT_XSLT_FILENAME;
 

@@ -42,5 +42,19 @@ namespace CrashRecordsViewer
 				m_indices = value;
 			}
 		}
+
+		/// <summary>
+		/// Equals a Requirement with the same pair. ArrayList.Contains and IndexOf call the cached
+		/// element's Equals, so this is what finds a Requirement in the match cache.
+		/// </summary>
+		public override bool Equals(object obj)
+		{
+			return m_req.Equals(obj);
+		}
+
+		public override int GetHashCode()
+		{
+			return base.GetHashCode ();
+		}
 	}
 }

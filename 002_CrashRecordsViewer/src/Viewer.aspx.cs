@@ -15,6 +15,7 @@ namespace CrashRecordsViewer
 		protected FindRecord findRecord;
 		protected System.Web.UI.WebControls.HyperLink lnkBack;
 		protected DisplayRecord displayRecord;
+		protected System.Web.UI.WebControls.Button btnReload;
 
 		private void Page_Load(object sender, System.EventArgs e)
 		{
@@ -45,9 +46,15 @@ namespace CrashRecordsViewer
 		/// </summary>
 		private void InitializeComponent()
 		{    
+			this.btnReload.Click += new System.EventHandler(this.btnReload_Click);
 			this.Load += new System.EventHandler(this.Page_Load);
 		}
 		#endregion
+
+		private void btnReload_Click(object sender, System.EventArgs e)
+		{
+			LoadXmlData();
+		}
 
 		// Clears the filter state, loads the data file and refreshes the filter UI.
 		public void LoadXmlData()

@@ -24,7 +24,7 @@ namespace CrashRecordsViewer
 		private const string VALUEPAIR_XPATH = "//valuepair";
 		private const string VALUE_XPATH = "value";
 		private const string TEXT_XPATH = "text";
-		private const string CHOICEAUTO_FILENAME = @"\choiceauto\";
+		private const string CHOICEAUTO_FILENAME = "/choiceauto/";
 		private const string CRASH_XPATH_KEY = "crash_xpath";
 		private const string CHOICE_FOLDER_KEY = "choiceauto_location";
 		private const string DATA_FILE_KEY = "xmldatafile";
