@@ -45,8 +45,8 @@ namespace CrashRecordsViewer
 		}
 
 		/// <summary>
-		/// Also equals a RequirementMatch with the same pair, which lets ArrayList.Contains and
-		/// IndexOf find a Requirement in the match cache.
+		/// Also equals a RequirementMatch with the same pair, as RequirementMatch.Equals does the
+		/// other way round.
 		/// </summary>
 		public override bool Equals(object obj)
 		{

@@ -112,7 +112,7 @@ namespace CrashRecordsViewer
 		private RequirementMatch CompleteMatch(Requirement req)
 		{
 			// Only called for requirements known to be cached. Equality goes through
-			// Requirement.Equals.
+			// RequirementMatch.Equals.
 			return ReqsMatchCache[ReqsMatchCache.IndexOf(req)] as RequirementMatch;
 		}
 
