@@ -1,8 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
 using Converter;
 using Xunit;
+using Timer = System.Windows.Forms.Timer;
 
 namespace Tests
 {
@@ -104,6 +107,50 @@ namespace Tests
 				"Centerline Exterior Beam to Curb, , !\nShape of Beam, a.s, !\nKind, a.s, Box=X|Slab=Y|Z\n");
 
 			Assert.Equal(new[] { "GEN 2,I,,IP,Z" }, lines);
+		}
+
+		private static MenuItem FindMenuItem(Form form, string sText)
+		{
+			return form.Menu.MenuItems.Cast<MenuItem>().SelectMany(menu => menu.MenuItems.Cast<MenuItem>())
+				.First(item => item.Text == sText);
+		}
+
+		[Fact]
+		public void AboutBoxClosesAndGivesTheMainWindowBack()
+		{
+			// The main window runs on its own thread, so that a dialog that does not give it back
+			// fails the test by timing out instead of hanging it; Exit must end the program.
+			bool bAboutSeen = false, bEnabledAfter = false;
+			Thread thread = new Thread(() =>
+			{
+				CMainForm form = new CMainForm();
+				Timer timer = new Timer { Interval = 200 };
+				timer.Tick += (sender, e) =>
+				{
+					foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
+						if (open is CAboutBox && open.Visible)
+						{
+							bAboutSeen = true;
+							((Button)open.AcceptButton).PerformClick();
+						}
+				};
+				form.Shown += (sender, e) =>
+				{
+					timer.Start();
+					FindMenuItem(form, "&About...").PerformClick();
+					timer.Stop();
+					bEnabledAfter = form.Enabled;
+					FindMenuItem(form, "E&xit").PerformClick();
+				};
+				Application.Run(form);
+			});
+			thread.IsBackground = true;
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.Start();
+
+			Assert.True(thread.Join(TimeSpan.FromSeconds(30)));
+			Assert.True(bAboutSeen);
+			Assert.True(bEnabledAfter);
 		}
 	}
 }

@@ -62,12 +62,12 @@ namespace Converter
 
 		}
         /// <summary>
-        /// Disposing closes the dialog. Because this button is also the AcceptButton, pressing
-        /// Enter does the same.
+        /// Closing ends the dialog and gives the owner back; the caller disposes it. Because this
+        /// button is also the AcceptButton, pressing Enter does the same.
         /// </summary>
         private void IDOK_Click(object sender, EventArgs e)
         {
-            this.Dispose();
+            this.Close();
         }
 	}
 }

@@ -195,7 +195,8 @@ namespace Converter
 
         private void m_menuAbout_Click(object sender, EventArgs e)
         {
-            new CAboutBox().ShowDialog(this);
+            using (CAboutBox dlgAbout = new CAboutBox())
+                dlgAbout.ShowDialog(this);
         }
 	}
 }
