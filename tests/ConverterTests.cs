@@ -76,6 +76,80 @@ namespace Tests
 				"DPL 40" }, lines);
 		}
 
+		// Converts on a thread of its own that answers any message box with the given button, so
+		// that a conversion that hangs fails the test by timing out instead of hanging it.
+		private static string[] ConvertTextAnswering(string sXML, string sTemplate, DialogResult answer)
+		{
+			string[] lines = null;
+			Exception error = null;
+			Thread thread = new Thread(() =>
+			{
+				Timer timer = new Timer { Interval = 200 };
+				timer.Tick += (sender, e) =>
+				{
+					foreach (Form open in Application.OpenForms.Cast<Form>().ToArray())
+						open.Controls.OfType<Button>().First(button => button.Text == answer.ToString()).PerformClick();
+				};
+				timer.Start();
+				try
+				{
+					lines = ConvertText(sXML, sTemplate);
+				}
+				catch (Exception e)
+				{
+					error = e;
+				}
+				timer.Stop();
+			});
+			thread.IsBackground = true;
+			thread.SetApartmentState(ApartmentState.STA);
+			thread.Start();
+
+			Assert.True(thread.Join(TimeSpan.FromSeconds(30)));
+			Assert.Null(error);
+			return lines;
+		}
+
+		[Fact]
+		public void DeclinedAbortForAMissingNodeGoesOnWithTheNextRows()
+		{
+			string[] lines = ConvertTextAnswering("<a><x>5</x></a>",
+				"Data GEN\nMissing, a.y\nEstimated % P/S Loss, , %=20\n", DialogResult.No);
+
+			Assert.Equal(new[] { "GEN 20" }, lines);
+		}
+
+		[Fact]
+		public void MaterialRowsReadTheNamedGroupOrKeepTheirOwnValue()
+		{
+			// The beam concrete and the stress limit match in the first group; no strand is named
+			// P0, so the strand rows keep their own values; the deck concrete's density is in kcf
+			// while the first concrete's is in pcf.
+			string[] lines = ConvertTextAnswering(
+				"<b><s><n>B</n><g><l>1</l><r>2</r></g><defaultBeamConcreteName>C1</defaultBeamConcreteName>" +
+				"<defaultPrestressTendonsName>P0</defaultPrestressTendonsName></s>" +
+				"<c><k><name>C1</name><compressiveStrength28Day>6</compressiveStrength28Day>" +
+				"<densityForDl unit=\"pcf\">150</densityForDl></k>" +
+				"<k><name>C2</name><densityForDl unit=\"kcf\">0.145</densityForDl></k></c>" +
+				"<l><x><spanNumber>1</spanNumber><concreteName>C1</concreteName>" +
+				"<initComprGirderLrfd>3.3</initComprGirderLrfd></x></l>" +
+				"<p><x><name>P1</name><ultimateTensileStrength>270</ultimateTensileStrength></x></p>" +
+				"<d><x><spanNumber>1</spanNumber><psStrandName>P1</psStrandName>" +
+				"<jackingStressRatio>0.75</jackingStressRatio></x></d>" +
+				"<ShearReinforcementDefinitionsVert><x><name>V</name></x></ShearReinforcementDefinitionsVert>" +
+				"<ShearReinforcementDefinitionsHorz><x><name>H</name></x></ShearReinforcementDefinitionsHorz>" +
+				"<e><n>C2</n><t>8</t></e></b>",
+				"Data GEN\nDeck Overhang, b.s.g.l, !\n" +
+				"Concrete MCS\nBeam Concrete 28 Day Strength, b.c.k.name, !\n" +
+				"Stresses MCA\nInitial Allowable Compression, b.l.x.concreteName, !\n" +
+				"Strands MPS\nP/S Steel Ultimate Strength, b.p.x.ultimateTensileStrength, !\n" +
+				"Jacking P/S Tension, b.d.x.jackingStressRatio, !\n" +
+				"Slab SCA\nActual Slab Thickness, b.e.t\nConcrete Density for Loads, b.c.k.densityForDl, !\n",
+				DialogResult.Yes);
+
+			Assert.Equal(new[] { "GEN 2", "MCS 6", "MCA -3.3", "MPS 270,202.5", "SCA 8,145" }, lines);
+		}
+
 		[Fact]
 		public void TemplateCommandLinesNameTheRowsAfterThem()
 		{

@@ -45,10 +45,15 @@ namespace Tests
 		[Fact]
 		public void ChoiceListIsSortedWithoutDuplicatesAndCachedUntilReload()
 		{
+			// The first load of a fresh copy, which has no choice folder yet, writes files that
+			// load by their path.
+			new XMLManager().LoadDataFile();
+			string sChoiceFile = "data/choiceauto/County.xml";
+			new XmlDocument().Load(sChoiceFile);
+
 			FilterManager fm = new FilterManager();
 			Assert.Equal(new[] { "Linn", "Polk", "Scott", "Story" }, Texts(fm.GetChoiceList("County")));
 
-			string sChoiceFile = "data/choiceauto/County.xml";
 			File.WriteAllText(sChoiceFile, File.ReadAllText(sChoiceFile).Replace("Scott", "Cached"));
 			Assert.Contains("Cached", Texts(fm.GetChoiceList("County")));
 
@@ -87,6 +92,11 @@ namespace Tests
 			fm.AddRequirements("Weather", new ArrayList { "Fog" }, m_context);
 			Assert.Equal(2, hom.GetTotalNumRecords());
 			Assert.Contains("<td>1007</td>", hom.GetFirstRecordHTML());
+
+			// An empty intersection stays empty under a further filter.
+			fm.AddRequirements("Road Surface", new ArrayList { "Ice" }, m_context);
+			fm.AddRequirements("Light", new ArrayList { "Dark" }, m_context);
+			Assert.Equal(0, hom.GetTotalNumRecords());
 		}
 
 		[Fact]

@@ -83,10 +83,10 @@ namespace Converter
 				m_OriginalSplit = new string[arrayNodes.Length];
 				arrayNodes.CopyTo(m_OriginalSplit, 0);
 
+				if ( null == m_nav )
+					m_nav = m_docNav.CreateNavigator();
 				if ((string)arrayNodes.GetValue(0) != "")
 				{
-					if ( null == m_nav )
-						m_nav = m_docNav.CreateNavigator();
 					m_nav.MoveToRoot();
 					// SearchXml may return null, and a null m_nav is recreated from the document
 					// at the start of the next row.
@@ -644,6 +644,11 @@ namespace Converter
 							if (m_nav.Name == sSearch)
 							{
 								sValue = m_nav.Value;
+								if (m_nav.MoveToFirstAttribute())
+								{
+									sUnit = m_nav.Value;
+									m_nav.MoveToParent();
+								}
 								break;
 							}
 						}
@@ -915,9 +920,9 @@ namespace Converter
 					while (m_nav.MoveToNext())
 					{
 						iOccurs++;
-						// Appends a running number, so the keys are DLD1, then DLD12, then DLD123,
-						// and each load starts its own output group.
-						sCellNumber = sCellNumber + iOccurs.ToString();
+						// Numbers each following load, so the keys are DLD1, DLD2, DLD3, and each load
+						// starts its own output group.
+						sCellNumber = "DLD" + iOccurs.ToString();
 						if (m_nav.MoveToFirstChild()) //Intensity node
 						{
 							sValue = m_nav.Value;
@@ -982,28 +987,29 @@ namespace Converter
 		}
 		
 		/// <summary>
-		/// Steps from sibling group to sibling group until the first child's value equals sSearch,
-		/// with no end check. Returns false when the very first group already matches, so a match
-		/// in the first group leaves the caller's value unread.
+		/// Steps from sibling group to sibling group until the first child's value equals sSearch.
+		/// Returns whether a group matched; past the last group the caller keeps its own value.
 		/// </summary>
 		private bool CompareFirstElement(string sSearch)
 		{
-			bool bNodeFound = false;
+			bool bNodeFound = true;
 			m_nav.MoveToParent();
 			m_nav.MoveToFirstChild(); //should be the one that has concreteName and/or material type ID
 			while (m_nav.Value != sSearch)
 			{
 				m_nav.MoveToParent();
-				m_nav.MoveToNext();
+				if (!m_nav.MoveToNext())
+				{
+					bNodeFound = false;
+					break;
+				}
 				m_nav.MoveToFirstChild();					
-				bNodeFound = true;
 			} 
 			return bNodeFound;
 		}
 		private bool CompareAnyElement(string sNodeName, string sSearch)
 		{
 			bool bNodeFound = false;
-			bool bNotFirstElement = false;
 			m_nav.MoveToParent();
 			m_nav.MoveToFirstChild(); //should be the one that has concreteName and/or material type ID
 			while (m_nav.MoveToNext()) 
@@ -1017,11 +1023,10 @@ namespace Converter
 					break;
 				} 
 			} 
-			// If nothing matches in any later group, the navigator stays in the last group and
-			// true is still returned.
+			// If nothing matches in any later group, the navigator is left on the last group's
+			// first child.
 			while (!bNodeFound)
 			{
-				bNotFirstElement = true;
 				m_nav.MoveToParent();
 				if (m_nav.MoveToNext()) //next beam type
 				{
@@ -1040,12 +1045,11 @@ namespace Converter
 				}
 				else 
 				{
+					m_nav.MoveToFirstChild();
 					break;
 				}
 			} // while (!bNodeFound)
-			// Returns whether the search moved past the first group, not whether a match was
-			// found.
-			return bNotFirstElement;
+			return bNodeFound;
 		}
 
 		private double ConvertTimeUnit(double dValue, string sFromUnit, string sToUnit)

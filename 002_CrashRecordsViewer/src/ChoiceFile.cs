@@ -45,9 +45,10 @@ namespace CrashRecordsViewer
 			try
 			{
 				// The file is overwritten (append is false) and saved as UTF-8, the encoding the
-				// reader in XMLManager expects.
+				// reader in XMLManager expects. Saving the parsed document declares the writer's
+				// encoding, not the UTF-16 of the string the transform wrote.
 				streamWriterOut = new StreamWriter(choicefile, false, System.Text.Encoding.UTF8);
-				streamWriterOut.Write(swXSLOut.ToString());
+				preSortedChoiceList.Save(streamWriterOut);
 				streamWriterOut.Flush();
 			}
 			finally
@@ -81,7 +82,7 @@ namespace CrashRecordsViewer
 
 				docSortedChoice.Load(new StringReader(swXSLOut.ToString()));
 				streamWriterOut = new StreamWriter(choicefile, false, System.Text.Encoding.UTF8);
-				streamWriterOut.Write(swXSLOut.ToString());
+				docSortedChoice.Save(streamWriterOut);
 				streamWriterOut.Flush();
 			}
 			finally

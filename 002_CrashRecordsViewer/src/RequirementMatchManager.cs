@@ -15,15 +15,23 @@ namespace CrashRecordsViewer
 
 		private CurrentPersistantManager cpm;
 
+		/// <summary>
+		/// The match cache is shared by every request, so its reads and changes take this lock.
+		/// </summary>
+		private static object cacheLock = new object();
+
 		public RequirementMatchManager(IContext p_context)
 		{
 			context = p_context;
 			
 			cpm = new CurrentPersistantManager(context);
 
-			if (context.GetCacheValue(REQUIREMENTS_MATCH) == null)
+			lock (cacheLock)
 			{
-				context.InsertIntoCache(REQUIREMENTS_MATCH, new ArrayList());
+				if (context.GetCacheValue(REQUIREMENTS_MATCH) == null)
+				{
+					context.InsertIntoCache(REQUIREMENTS_MATCH, new ArrayList());
+				}
 			}
 		}
 
@@ -37,40 +45,46 @@ namespace CrashRecordsViewer
 
 		public void ClearCache()
 		{
-			ReqsMatchCache.Clear();
-			context.RemoveFromCache(REQUIREMENTS_MATCH);
+			lock (cacheLock)
+			{
+				ReqsMatchCache.Clear();
+				context.RemoveFromCache(REQUIREMENTS_MATCH);
+			}
 		}
 
 		public void AddRequirements(ArrayList reqs)
 		{
-			ArrayList reqMatches = new ArrayList();
-			
-			foreach(Requirement req in reqs)
+			lock (cacheLock)
 			{
-				// A requirement with no matches is never cached and is left out of the union.
-				if(!IsInCache(req))
+				ArrayList reqMatches = new ArrayList();
+			
+				foreach(Requirement req in reqs)
 				{
-					ArrayList indices = FindIndices(req);
-					
-					if(indices.Count > 0)
+					// A requirement with no matches is never cached and is left out of the union.
+					if(!IsInCache(req))
 					{
-						ReqsMatchCache.Add(new RequirementMatch(req, FindIndices(req)));
+						ArrayList indices = FindIndices(req);
+					
+						if(indices.Count > 0)
+						{
+							ReqsMatchCache.Add(new RequirementMatch(req, FindIndices(req)));
+							reqMatches.Add(req);
+						}
+					}
+					else
+					{
 						reqMatches.Add(req);
 					}
 				}
-				else
-				{
-					reqMatches.Add(req);
-				}
-			}
 						
-			// The union of the indices for all requirements in this call, without duplicates. If
-			// the union is empty, the session indices stay unchanged.
-			ArrayList indecies = GetIndexList(GetRequirementMatches(reqMatches));
+				// The union of the indices for all requirements in this call, without duplicates. If
+				// the union is empty, the session indices stay unchanged.
+				ArrayList indecies = GetIndexList(GetRequirementMatches(reqMatches));
 
-			if (indecies.Count > 0)
-			{
-				cpm.AddCurrentIndices(indecies);
+				if (indecies.Count > 0)
+				{
+					cpm.AddCurrentIndices(indecies);
+				}
 			}
 		}
 

@@ -12,6 +12,7 @@ namespace CrashRecordsViewer
 		protected string m_currentOutput;
 		protected int m_currentBookmark;
 		protected ArrayList m_indicesList;
+		protected bool m_filtered;
 
 		public UserSession()
 		{
@@ -61,11 +62,12 @@ namespace CrashRecordsViewer
 				throw new ArgumentException("Empty or null argument", "indicesList");
 			}
 
-			// With an empty list the first filter sets the indices. Later filters intersect with
-			// them, keeping the order of the new list. For example, [1,3,5] then [5,3,9] gives
-			// [5,3].
-			if (m_indicesList.Count == 0)
+			// The first filter since the last clear sets the indices. Later filters intersect with
+			// them, keeping the order of the new list, so an empty intersection stays empty. For
+			// example, [1,3,5] then [5,3,9] gives [5,3].
+			if (!m_filtered)
 			{
+				m_filtered = true;
 				m_indicesList.AddRange(indicesList);
 				return;
 			}
@@ -86,6 +88,7 @@ namespace CrashRecordsViewer
 		public void ClearCurrentIndices()
 		{
 			m_indicesList.Clear();
+			m_filtered = false;
 		}
 
 		public int CountCurrentIndices()

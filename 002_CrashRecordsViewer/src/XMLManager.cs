@@ -129,6 +129,11 @@ namespace CrashRecordsViewer
 		/// </summary>
 		public void LoadDataFile()
 		{
+			if(!Directory.Exists(CHOICE_FOLDER))
+			{
+				Directory.CreateDirectory(CHOICE_FOLDER);
+			}
+
 			string[] files = Directory.GetFiles(CHOICE_FOLDER);
 
 			foreach(string file in files)
