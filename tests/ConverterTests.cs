@@ -12,7 +12,7 @@ namespace Tests
 	public class ConverterTests
 	{
 		private static readonly string TEMPLATES = Path.GetFullPath(Path.Combine(
-			AppDomain.CurrentDomain.BaseDirectory, "../../../../001_Converter/Templates"));
+			AppDomain.CurrentDomain.BaseDirectory, "../../../../Converter/Templates"));
 
 		private static readonly string[] HEADER = {
 			"! ***********************************************************************",

@@ -19,7 +19,7 @@ namespace Tests
 	internal static class SiteFolder
 	{
 		private static readonly string SOURCE = Path.GetFullPath(Path.Combine(
-			AppDomain.CurrentDomain.BaseDirectory, "../../../../002_CrashRecordsViewer"));
+			AppDomain.CurrentDomain.BaseDirectory, "../../../../CrashRecordsViewer"));
 
 		public static string Copy()
 		{
