@@ -16,17 +16,14 @@ namespace Converter
         {
             string sLine;
             System.IO.StreamReader sr = new System.IO.StreamReader(template_stream);
-            string str = ",";
-            char[] delimiterChars = str.ToCharArray();
+            char[] delimiterChars = ",".ToCharArray();
             string[] words = null;
             string sCMD = "";
-            int iRec = 0;
             while (((sLine = sr.ReadLine()) != null))
             {
-               // Only the last pass counts. With a limit of 3, a line yields at most three fields,
-               // and the third keeps any further commas.
-               for (int i1 = 1; i1 <= 3; i1++) 
-                    words = sLine.Split(delimiterChars, i1);
+               // With a limit of 3, a line yields at most three fields, and the third keeps any
+               // further commas.
+               words = sLine.Split(delimiterChars, 3);
                // A comma-free line sets the command for the rows after it. "Girder LOA " yields
                // "LOA", and a blank line clears the command.
                if (words.Length == 1) 
@@ -54,7 +51,6 @@ namespace Converter
                         arrayNote.Add(s);
                     }
                     m_arrayLibTemp.Add(arrayNote);
-                    iRec++;
                 }
             }
             return true;

@@ -73,11 +73,9 @@ namespace Converter
 
 				sSearchString = (string)array[2];
 				string[] delimArr = {"."};
-				string[] arrayNodes = null;
-				// Only the last pass of this loop counts, so the path is split on '.' into at most
-				// 15 parts; any further dots stay inside the fifteenth part.
-				for (int j = 1; j <= 15; j++)
-					arrayNodes = sSearchString.Split(delimArr[0].ToCharArray(), j);
+				// The path is split on '.' into at most 15 parts; any further dots stay inside the
+				// fifteenth part.
+				string[] arrayNodes = sSearchString.Split(delimArr[0].ToCharArray(), 15);
 
 				//make a copy of the original split
 				m_OriginalSplit = new string[arrayNodes.Length];
@@ -143,7 +141,7 @@ namespace Converter
 							{
 								string [] newSplit = new string[split.Length-1];
 								for (int j = 1; j < split.Length; j++)
-									newSplit.SetValue((string)split.GetValue(j), j-1);
+									newSplit.SetValue(split.GetValue(j), j-1);
 								m_nav = SearchXml(newSplit);
 								return m_nav;
 							}							
@@ -161,7 +159,7 @@ namespace Converter
 									{
 										string [] newSplit = new string[split.Length-1];
 										for (int j = 1; j < split.Length; j++)
-											newSplit.SetValue((string)split.GetValue(j), j-1);
+											newSplit.SetValue(split.GetValue(j), j-1);
 										m_nav = SearchXml(newSplit);
 										return m_nav;
 									}	
@@ -720,11 +718,9 @@ namespace Converter
 				if (sRule.StartsWith("%")) // converstion
 				{
 					string[] conv = {"=!"};
-					string[] convArr = null;
-					// Only the last pass counts. The rule is split on '=' or '!' into at most 3
-					// parts, and the second part is used as the value.
-					for (int i = 1; i <=3; i++)
-						convArr = sRule.Split(conv[0].ToCharArray(), i);
+					// The rule is split on '=' or '!' into at most 3 parts, and the second part is
+					// used as the value.
+					string[] convArr = sRule.Split(conv[0].ToCharArray(), 3);
 					if (convArr.Length >= 2)
 						sValue = (string)convArr.GetValue(1);
 				}
@@ -732,10 +728,8 @@ namespace Converter
 				{
 					// Grab the value after "="
 					string[] def = {"=!"};
-					string[] defArr = null;
 					
-					for (int i = 1; i <=3; i++)
-						defArr = sRule.Split(def[0].ToCharArray(), i);
+					string[] defArr = sRule.Split(def[0].ToCharArray(), 3);
 					
 					if (defArr.Length >= 2)
 						sValue = (string)defArr.GetValue(1);
@@ -748,19 +742,15 @@ namespace Converter
 					//sRule = "Rectangular|No=Rectangular,IA=Pedestrian Railing..."
 					sRule = sRule.TrimStart(',');
 					string[] deli = {"|"};
-					string[] Rules = null;
 					// Split into at most 3 parts, so every pair after the second stays joined
 					// inside the third part.
-					for (int i = 1; i <=3; i++)
-						Rules = sRule.Split(deli[0].ToCharArray(), i);
+					string[] Rules = sRule.Split(deli[0].ToCharArray(), 3);
 
 					// now sRules should contain "Rectangular" and "No=Rectangular".. subsets
 					for (int jj = 0; jj < Rules.Length; jj++)
 					{
 						deli[0] = "=";
-						string[] subDeli = null;
-						for (int subi = 1; subi <=2; subi++)
-							subDeli = ((string)Rules.GetValue(jj)).Split(deli[0].ToCharArray(), subi);
+						string[] subDeli = ((string)Rules.GetValue(jj)).Split(deli[0].ToCharArray(), 2);
 
 						//subRule seprated into two subsets.
 						if (subDeli.Length == 2)
