@@ -126,19 +126,19 @@ namespace CrashRecordsViewer
 		public DataTable GetSummaryDataTable()
 		{
 			XMLManager mgmt = new XMLManager();
-			ArrayList alH = mgmt.GetSummary();
-			ArrayList sw = new ArrayList();
+			ArrayList alOutputs = mgmt.GetSummary();
+			ArrayList alReaders = new ArrayList();
 			DataSet dataSet = new DataSet();
 
-			for (int i = 0; i < alH.Count; i++)
+			for (int i = 0; i < alOutputs.Count; i++)
 			{
-				StringReader sr = new StringReader(alH[i].ToString());
-				sw.Add(sr);
+				StringReader sr = new StringReader(alOutputs[i].ToString());
+				alReaders.Add(sr);
 			}
 
-			for (int i = 0; i < sw.Count; i++)
+			for (int i = 0; i < alReaders.Count; i++)
 			{
-				dataSet.ReadXml(sw[i] as StringReader);
+				dataSet.ReadXml(alReaders[i] as StringReader);
 			}
 
 			return dataSet.Tables[0];

@@ -79,11 +79,11 @@ namespace CrashRecordsViewer
 						
 				// The union of the indices for all requirements in this call, without duplicates. If
 				// the union is empty, the session indices stay unchanged.
-				ArrayList indecies = GetIndexList(GetRequirementMatches(reqMatches));
+				ArrayList unionIndices = GetIndexList(GetRequirementMatches(reqMatches));
 
-				if (indecies.Count > 0)
+				if (unionIndices.Count > 0)
 				{
-					cpm.AddCurrentIndices(indecies);
+					cpm.AddCurrentIndices(unionIndices);
 				}
 			}
 		}

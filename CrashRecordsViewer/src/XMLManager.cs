@@ -70,33 +70,29 @@ namespace CrashRecordsViewer
 			{
 				StreamReader streamReaderIn = new StreamReader(CHOICE_FOLDER + filterName + XML_SUFFIX, System.Text.Encoding.UTF8);
 
-				StringReader swIn = new StringReader(streamReaderIn.ReadToEnd());
+				StringReader srIn = new StringReader(streamReaderIn.ReadToEnd());
 
 				streamReaderIn.Close();
 
-				choiceList.Load(swIn);
+				choiceList.Load(srIn);
 			}
 			else
 			{
 				ValidateXMLFile(DATA_FILE);
 
-				string[] choices = CHOICES;
-
-				string[] choice_transforms = CHOICE_TRANSFORMS;
-				
 				int i = 0;
 
-				// When filterName is not configured, i ends at choices.Length and the next line
+				// When filterName is not configured, i ends at CHOICES.Length and the next line
 				// throws IndexOutOfRangeException.
-				for(i = 0; i < choices.Length; i++)
+				for(i = 0; i < CHOICES.Length; i++)
 				{
-					if (filterName == choices[i])
+					if (filterName == CHOICES[i])
 					{
 						break;
 					}
 				}
 
-				string transform = choice_transforms[i];
+				string transform = CHOICE_TRANSFORMS[i];
 
 				choiceList = CreateChoiceFile(filterName, transform);
 			}
@@ -143,13 +139,9 @@ namespace CrashRecordsViewer
 
 			ValidateXMLFile(DATA_FILE);
 
-			string[] choices = CHOICES;
-
-			string[] choice_transforms = CHOICE_TRANSFORMS;
-			
-			for(int i = 0; i < choices.Length; i++)
+			for(int i = 0; i < CHOICES.Length; i++)
 			{
-				CreateChoiceFile(choices[i], choice_transforms[i]);
+				CreateChoiceFile(CHOICES[i], CHOICE_TRANSFORMS[i]);
 			}
 		}
 
@@ -181,9 +173,9 @@ namespace CrashRecordsViewer
 		public ArrayList GetSummary()
 		{
 
-			ArrayList arrStringWriters = new ArrayList();
+			ArrayList arrOutputs = new ArrayList();
 
-			ArrayList arrHTML = new ArrayList();
+			ArrayList arrTransforms = new ArrayList();
 
 			ArrayList arrXMLFiles = new ArrayList();
 
@@ -192,7 +184,7 @@ namespace CrashRecordsViewer
 			for (int i = 0; i < SUMMARY_DATA_FILES.Length; i++)
 			{
 				arrXMLFiles.Add(SUMMARY_DATA_FILES[i]);
-				arrHTML.Add(SUMMARY_TRANSFORMS[i]);
+				arrTransforms.Add(SUMMARY_TRANSFORMS[i]);
 			}
 
 			for (int i = 0; i < arrXMLFiles.Count; i++)
@@ -200,15 +192,15 @@ namespace CrashRecordsViewer
 				XslTransform xslTransform = new XslTransform();
 				StringWriter swXSLOut = new StringWriter();	
 				XmlDocument xmlData = new XmlDocument();
-				xslTransform.Load(arrHTML[i].ToString());
+				xslTransform.Load(arrTransforms[i].ToString());
 			
 				xmlData.Load(arrXMLFiles[i].ToString());
 			
 				xslTransform.Transform(xmlData, null, swXSLOut, new XmlUrlResolver());
-				arrStringWriters.Add(swXSLOut.ToString());	
+				arrOutputs.Add(swXSLOut.ToString());	
 			}
 
-			return arrStringWriters;
+			return arrOutputs;
 		}
 
 		public ArrayList IndicesForRequirement(Requirement req)
@@ -217,21 +209,17 @@ namespace CrashRecordsViewer
 
 			int count = 0;
 			XmlDocument xmlData = new XmlDocument();
-			
-			string[] choices = CHOICES;
-
-			string[] choice_xpaths = CHOICE_XPATHS;
 
 			int i = 0;
-			for(i = 0; i < choices.Length; i++)
+			for(i = 0; i < CHOICES.Length; i++)
 			{
-				if (req.FilterName == choices[i])
+				if (req.FilterName == CHOICES[i])
 				{
 					break;
 				}
 			}
 
-			string xpath = choice_xpaths[i];
+			string xpath = CHOICE_XPATHS[i];
 
 			xmlData.Load(DATA_FILE);
 
